@@ -1,0 +1,9 @@
+namespace GallaVia
+{
+    public interface IByteConvertable
+    {
+        int BytesSize { get; }
+       
+        byte[] GetBytes();
+    }
+}

@@ -1,0 +1,7 @@
+namespace GallaVia
+{
+    public interface IByteListAppendable
+    {
+        ByteList AppendBytes(ByteList bl);
+    }
+}
