@@ -116,7 +116,7 @@ namespace GallaVia.Excel
             }
             object IEnumerator.Current => Current;
 
-            public bool MoveNext() { Current = (T)sheet.Get(++index); return index < sheet.LastRowNum; }
+            public bool MoveNext() { Current = (T)sheet.Get(++index); return index <= sheet.LastRowNum; }
             public void Reset() => index = -1;
             public void Dispose() { }
         }
