@@ -44,9 +44,9 @@ namespace GallaVia.Files
                 pos = value;
                 EndOfFileReached = false;
 
-                lock (readBuffer)
+                if (readBuffer != null)
                 {
-                    if (readBuffer != null)
+                    lock (readBuffer)
                     {
                         readBuffer.Clear();
                         CheckReadBuffer();
@@ -130,7 +130,7 @@ namespace GallaVia.Files
 
         protected void CheckReadBuffer()
         {
-            lock (readBuffer)
+            if (readBuffer != null) lock (readBuffer)
             {
                 if (!EndOfFileReached && (readBuffer.Count == 0 || (float)readBuffer.Count / readBuffer.Capacity < ReadBufferThreshold))
                 {
@@ -139,11 +139,11 @@ namespace GallaVia.Files
                     byte[] bytes = new byte[readCount];
                     using (var fs = GetReadStream())
                     {
-                        fs.Position = Position;
+                        fs.Position = Position + readBuffer.Count;
                         int readBytes = fs.Read(bytes, 0, readCount);
 
-                        if (readBytes < readCount)
-                            EndOfFileReached = true;
+                        readBuffer.AddRange(bytes.Take(readBytes));
+                        EndOfFileReached = readBuffer.Count == 0;
                     }
                 }
             }
@@ -151,9 +151,9 @@ namespace GallaVia.Files
 
         protected void CheckReadBuffer(FileStream fs)
         {
-            lock (readBuffer)
+            if (readBuffer != null) lock (readBuffer)
             {
-                if ((float)readBuffer.Count / readBuffer.Capacity < ReadBufferThreshold && !EndOfFileReached)
+                if (!EndOfFileReached && (readBuffer.Count == 0 || (float)readBuffer.Count / readBuffer.Capacity < ReadBufferThreshold))
                 {
                     int readCount = readBuffer.Capacity - readBuffer.Count;
                     byte[] bytes = new byte[readCount];
@@ -162,8 +162,8 @@ namespace GallaVia.Files
 
                     int readBytes = fs.Read(bytes, 0, readCount);
 
-                    if (readBytes < readCount)
-                        EndOfFileReached = true;
+                    readBuffer.AddRange(bytes.Take(readBytes));
+                    EndOfFileReached = readBuffer.Count == 0;
                 }
             }
         }
@@ -202,15 +202,19 @@ namespace GallaVia.Files
             var sb = new StringBuilder();
             bool newLineFound = false;
 
-            lock (readBuffer)
+            if (readBuffer != null)
             {
-                if (readBuffer != null)
+                lock (readBuffer)
                 {
                     string c;
 
                     while (readBuffer.Count > 0)
                     {
-                        if ((c = readBuffer[0].ToString()) == Environment.NewLine)
+                        c = ((char)readBuffer[0]).ToString();
+                        readBuffer.RemoveAt(0);
+                        pos++;
+
+                        if (c == Environment.NewLine)
                         {
                             newLineFound = true;
                             CheckReadBuffer();
@@ -218,7 +222,6 @@ namespace GallaVia.Files
                         }
 
                         sb.Append(c);
-                        pos++;
                     }
                 }
             }
@@ -228,15 +231,16 @@ namespace GallaVia.Files
                     int c;
                     string s;
 
+                    fs.Position = Position;
                     while (!((c = fs.ReadByte()) < 0))
                     {
-                        if ((s = c.ToString()) == Environment.NewLine) break;
+                        pos++;
+                        if ((s = ((char)c).ToString()) == Environment.NewLine) break;
 
                         sb.Append(s);
-                        pos++;
                     }
 
-                    EndOfFileReached = c < 0;
+                    EndOfFileReached = fs.Position >= fs.Length;
                 
                     CheckReadBuffer(fs);
                 }
@@ -250,13 +254,14 @@ namespace GallaVia.Files
 
             int read = 0;
 
-            lock (readBuffer)
+            if (readBuffer != null)
             {
-                if (readBuffer != null)
+                lock (readBuffer)
                 {
                     int readCount = Math.Min(length, readBuffer.Count);
 
                     buffer.AddRange(readBuffer.GetRange(0, readCount));
+                    readBuffer.RemoveRange(0, readCount);
 
                     read += readCount;
                     pos += readCount;
@@ -267,11 +272,12 @@ namespace GallaVia.Files
             else using (var fs = GetReadStream())
                 {
                     var bytes = new byte[length - read];
+                    fs.Position = Position;
                     int readBytes = fs.Read(bytes, 0, bytes.Length);
 
                     pos += readBytes;
                     read += readBytes;
-                    EndOfFileReached = (read < length);
+                    EndOfFileReached = fs.Position >= fs.Length;
 
                     buffer.AddRange(bytes);
 
@@ -285,24 +291,26 @@ namespace GallaVia.Files
         {
             int data;
 
-            lock (readBuffer)
+            if (readBuffer != null)
             {
-                if (readBuffer != null)
+                lock (readBuffer)
                 {
-                    data = readBuffer[0];
+                    CheckReadBuffer();
+                    if ((data = readBuffer.Count > 0 ? readBuffer[0] : -1) < 0) return 0;
                     readBuffer.RemoveAt(0);
 
                     pos++;
                     CheckReadBuffer();
                 }
-                else using (var fs = GetReadStream())
-                    {
-                        fs.Position = Position;
-                        data = fs.ReadByte();
-
-                        pos++;
-                    }
             }
+            else using (var fs = GetReadStream())
+                {
+                    fs.Position = Position;
+                    data = fs.ReadByte();
+
+                    pos++;
+                    EndOfFileReached = fs.Position >= fs.Length;
+                }
 
             if (data < 0)
             {
@@ -323,13 +331,14 @@ namespace GallaVia.Files
             var buffer = new List<byte>(bytes);
             bytesRead = 0;
 
-            lock (readBuffer)
+            if (readBuffer != null)
             {
-                if (readBuffer != null)
+                lock (readBuffer)
                 {
                     int readCount = Math.Min(bytes, readBuffer.Count);
 
                     buffer.AddRange(readBuffer.GetRange(0, readCount));
+                    readBuffer.RemoveRange(0, readCount);
 
                     bytesRead += readCount;
                     pos += readCount;
@@ -340,13 +349,14 @@ namespace GallaVia.Files
             else using (var fs = GetReadStream())
                 {
                     var read = new byte[bytes - bytesRead];
+                    fs.Position = Position;
                     int readCount = fs.Read(read, 0, read.Length);
 
                     pos += readCount;
                     bytesRead += readCount;
-                    EndOfFileReached = (bytesRead < bytes);
+                    EndOfFileReached = fs.Position >= fs.Length;
 
-                    buffer.AddRange(read);
+                    buffer.AddRange(read.Take(readCount));
 
                     CheckReadBuffer(fs);
                 }
