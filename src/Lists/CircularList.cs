@@ -80,8 +80,7 @@ namespace GallaVia.Lists
         /// <param name="capacity">Maximum amount of elements this list can hold</param>
         public CircularList(int capacity)
         {
-            //One more than capacity so internal only variables can work.
-            array = new T[capacity + 1];
+            array = new T[capacity];
             start = 0;
             Count = 0;
         }

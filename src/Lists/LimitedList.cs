@@ -185,7 +185,7 @@ namespace GallaVia.Lists
         public void ForceReduceCapacity(int newCapacity)
         {
             if (Count > newCapacity)
-                list.RemoveRange(newCapacity, Count - newCapacity);
+                list.RemoveRange(0, Count - newCapacity);
 
             Capacity = newCapacity;
         }

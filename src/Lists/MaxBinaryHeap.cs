@@ -189,7 +189,7 @@ namespace GallaVia.Lists
             {
                 Swap(index, Count - 1);
                 list.RemoveAt(Count - 1);
-                SortDownAt(index);
+                SortAt(index);
                 return true;
             }
             else

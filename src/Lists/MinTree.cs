@@ -64,6 +64,7 @@ namespace GallaVia.Lists
             if (!Contains(branchStartingNode.Value))
                 throw new KeyNotFoundException(branchStartingNode.ToString());
 
+            branchStartingNode.ChangeParent(null);
 
             RemoveBranchRecursion(branchStartingNode);
         }

@@ -226,10 +226,10 @@ namespace GallaVia.Lists
             if (index < 0 || index > list.Count)
                 throw new ArgumentOutOfRangeException();
 
-            if ((index - 1 >= 0 && item.CompareTo(list[index - 1]) > 0) || (index + 1 < list.Count && item.CompareTo(list[index + 1]) < 0))
+            if ((index - 1 >= 0 && item.CompareTo(list[index - 1]) < 0) || (index + 1 < list.Count && item.CompareTo(list[index + 1]) > 0))
                 throw new ArgumentException("Item does not fit into index provided");
 
-            if (!AllowDuplicates && (item.CompareTo(list[index + 1]) == 0 || item.CompareTo(list[index - 1]) == 0))
+            if (!AllowDuplicates && ((index + 1 < list.Count && item.CompareTo(list[index + 1]) == 0) || (index - 1 >= 0 && item.CompareTo(list[index - 1]) == 0)))
                 throw new ArgumentException("Duplicates are not currently allowed");
 
 
