@@ -35,7 +35,7 @@ namespace GallaVia
       /// <summary>
       ///     <para>A tiny floating point value (Read Only).</para>
       /// </summary>
-      public static readonly float Epsilon;
+      public static readonly float Epsilon = float.Epsilon;
 
       /// <summary>
       /// Solve second order equations using Bhaskara method.

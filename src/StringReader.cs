@@ -18,7 +18,7 @@ namespace GallaVia
         public bool HasNextValue() => HasNextValue(BaseString, Index);
         public static bool HasNextValue(string line, int index)
         {
-            while (++index < line.Length)
+            for (; index < line.Length; index++)
             {
                 if(Char.IsLetterOrDigit(line[index]))
                     return true;
