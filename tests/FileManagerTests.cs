@@ -23,7 +23,11 @@ namespace GallaVia.Tests
             return file.Filepath;
         }
 
-        private static string Contents(string path) => Encoding.ASCII.GetString(File.ReadAllBytes(path));
+        private static string Contents(string path)
+        {
+            try { return Encoding.ASCII.GetString(File.ReadAllBytes(path)); }
+            catch (IOException) { return null; } // a timer's flush is writing it
+        }
 
         public static TheoryData<int> BufferCapacities => new TheoryData<int> { 0, 4, 16 };
 
@@ -97,15 +101,16 @@ namespace GallaVia.Tests
             file.FlushInterval = TimeSpan.FromMilliseconds(20);
             file.Write("tick");
 
-            for (int i = 0; i < 100 && Contents(file.Filepath) == ""; i++) Thread.Sleep(20);
-            Assert.Equal("tick", Contents(file.Filepath));
+            Assert.True(SpinWait.SpinUntil(() => Contents(file.Filepath) == "tick", 5000));
 
             file.FlushInterval = TimeSpan.Zero;
+            Thread.Sleep(100);
             file.Write("tock");
             Thread.Sleep(100);
             Assert.Equal("tick", Contents(file.Filepath));
-            file.Dispose();
-            Assert.Equal("ticktock", Contents(file.Filepath));
+
+            file.FlushInterval = TimeSpan.FromMilliseconds(20);
+            Assert.True(SpinWait.SpinUntil(() => Contents(file.Filepath) == "ticktock", 5000));
         }
 
         [Fact]

@@ -115,6 +115,7 @@ namespace GallaVia.Files
         protected void StopTimer()
         {
             if (timer != null) timer.Dispose();
+            timer = null;
         }
         protected void SetTimer(TimeSpan flushInterval)
         {
