@@ -46,14 +46,21 @@ namespace GallaVia.Net
             return Dns.GetHostName();
         }
 
+        /// <summary> The addresses that <see cref="Broadcast"/> sends to </summary>
+        public static List<IPAddress> BroadcastAddresses = new List<IPAddress>
+        {
+            IPAddress.Broadcast,
+            IPAddress.Parse("172.17.31.255"),
+            IPAddress.Parse("172.17.255.255"),
+            IPAddress.Parse("172.255.255.255"),
+            IPAddress.Parse("25.255.255.255"),
+            IPAddress.Parse("5.255.255.255")
+        };
+
         public void Broadcast(int port, byte[] data)
         {
-            SendMessage(IPAddress.Broadcast, port, data);
-            SendMessage(IPAddress.Parse("172.17.31.255"), port, data);
-            SendMessage(IPAddress.Parse("172.17.255.255"), port, data);
-            SendMessage(IPAddress.Parse("172.255.255.255"), port, data);
-            SendMessage(IPAddress.Parse("25.255.255.255"), port, data);
-            SendMessage(IPAddress.Parse("5.255.255.255"), port, data);
+            foreach (var address in BroadcastAddresses)
+                SendMessage(address, port, data);
         }
 
         public static IPAddress[] ResolveHostname(string hostname)

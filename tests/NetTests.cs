@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using GallaVia.Net;
+using Xunit;
+
+namespace GallaVia.Tests
+{
+    public class NetTests
+    {
+        private static int FreePort()
+        {
+            using (var probe = new UdpClient(0))
+                return ((IPEndPoint)probe.Client.LocalEndPoint).Port;
+        }
+
+        private static T Take<T>(BlockingCollection<T> received) =>
+            received.TryTake(out var item, 5000) ? item : throw new TimeoutException("Nothing arrived within 5 seconds");
+
+        [Fact]
+        public void MessagesArriveThroughTheEventOrTheQueue()
+        {
+            int port = FreePort(), queuedPort = FreePort();
+            using (var sender = new InternetManager(FreePort()))
+            using (var listener = new InternetManager(port))
+            using (var queued = new InternetManager(queuedPort))
+            {
+                var received = new BlockingCollection<InternetMessage>();
+                listener.OnMessageReceived += received.Add;
+
+                sender.SendMessage("127.0.0.1", port, new byte[] { 1, 2, 3 });
+                var message = Take(received);
+                Assert.Equal(new byte[] { 1, 2, 3 }, message.data);
+                Assert.Equal(IPAddress.Loopback, message.remoteIP.Address);
+
+                sender.SendMessage(IPAddress.Loopback, queuedPort, new byte[] { 4 });
+                Assert.True(SpinWait.SpinUntil(() => queued.HasMessages, 5000));
+                Assert.Equal(1, queued.MessagesCount);
+                Assert.True(queued.TryGetNextMessage(out var queuedMessage));
+                Assert.Equal(new byte[] { 4 }, queuedMessage.data);
+                Assert.False(queued.TryGetNextMessage(out _));
+            }
+        }
+
+        [Fact]
+        public void BroadcastSendsToTheConfiguredAddresses()
+        {
+            var defaults = InternetManager.BroadcastAddresses;
+            int port = FreePort();
+            try
+            {
+                InternetManager.BroadcastAddresses = new List<IPAddress> { IPAddress.Loopback };
+                using (var sender = new InternetManager(FreePort()))
+                using (var listener = new InternetManager(port))
+                {
+                    var received = new BlockingCollection<InternetMessage>();
+                    listener.OnMessageReceived += received.Add;
+
+                    sender.Broadcast(port, new byte[] { 9 });
+                    Assert.Equal(new byte[] { 9 }, Take(received).data);
+                }
+            }
+            finally { InternetManager.BroadcastAddresses = defaults; }
+        }
+
+        [Fact]
+        public void NetSecuritySidesAgreeOnAKey()
+        {
+            using (var alice = new NetSecurity())
+            using (var bob = new NetSecurity())
+            {
+                Assert.False(alice.Initialized);
+                alice.Initialize(bob.GetPublicKeyCopy());
+                bob.Initialize(alice.GetPublicKeyCopy());
+
+                var cipher = alice.Encrypt(ByteConverter.GetBytes("over the wire"));
+                Assert.True(alice.Initialized);
+                Assert.NotEqual(ByteConverter.GetBytes("over the wire"), cipher);
+                Assert.Equal("over the wire", ByteConverter.GetString(bob.Decrypt(cipher)));
+                Assert.Equal("and back", ByteConverter.GetString(alice.Decrypt(bob.Encrypt(ByteConverter.GetBytes("and back")))));
+            }
+        }
+
+        [Fact]
+        public void ScmExchangesKeysThenAnswersEncryptedMessages()
+        {
+            int serverPort = FreePort();
+            var server = new IPEndPoint(IPAddress.Loopback, serverPort);
+            using (var scm = new SCM(serverPort))
+            using (var client = new InternetManager(FreePort()))
+            using (var security = new NetSecurity())
+            {
+                var replies = new BlockingCollection<byte[]>();
+                client.OnMessageReceived += message => replies.Add(message.data);
+                var requests = new BlockingCollection<string>();
+                scm.Listeners[1] = (request, reply) =>
+                {
+                    var text = ByteConverter.GetString(request.GetBytes(request.Length));
+                    requests.Add(text);
+                    reply.Append(ByteConverter.GetBytes(text.ToUpper()));
+                    return true;
+                };
+
+                client.SendMessage(server, new ByteList(CM.Protocol).Append(7).Append(new[] { CM.RESERVED_SECTION }).Append(security.GetPublicKeyCopy()).ToArray());
+                var answer = (ByteArray)Take(replies);
+                Assert.Equal(CM.Protocol, answer.GetBytes(CM.Protocol.Length));
+                Assert.Equal(7, answer.GetInt());
+                Assert.Equal(CM.RESERVED_SECTION, answer.GetByte());
+                security.Initialize(answer.GetByteArray(answer.Length - answer.Index));
+
+                var hello = security.Encrypt(ByteConverter.GetBytes("hello"));
+                client.SendMessage(server, new ByteList(ByteConverter.GetBytes("Elsewhere")).Append(7).Append(new byte[] { 1 }).Append(hello).ToArray());
+                client.SendMessage(server, new ByteList(CM.Protocol).Append(7).Append(new byte[] { 1 }).Append(hello).ToArray());
+
+                Assert.Equal("hello", Take(requests));
+                var decrypted = (ByteArray)security.Decrypt(Take(replies));
+                Assert.Equal(CM.Protocol, decrypted.GetBytes(CM.Protocol.Length));
+                Assert.Equal((7, (byte)1), (decrypted.GetInt(), decrypted.GetByte()));
+                Assert.Equal("HELLO", ByteConverter.GetString(decrypted.GetBytes(decrypted.Length - decrypted.Index)));
+                Assert.Empty(requests);
+                Assert.Empty(replies);
+            }
+        }
+    }
+}
