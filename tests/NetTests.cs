@@ -35,6 +35,7 @@ namespace GallaVia.Tests
                 var message = Take(received);
                 Assert.Equal(new byte[] { 1, 2, 3 }, message.data);
                 Assert.Equal(IPAddress.Loopback, message.remoteIP.Address);
+                Assert.EndsWith("Data: 01-02-03", message.ToString());
 
                 sender.SendMessage(IPAddress.Loopback, queuedPort, new byte[] { 4 });
                 Assert.True(SpinWait.SpinUntil(() => queued.HasMessages, 5000));
