@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.CodeDom.Compiler;
+using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using GallaVia.Net;
+using Microsoft.CSharp;
 using Xunit;
 
 namespace GallaVia.Tests
@@ -43,6 +47,44 @@ namespace GallaVia.Tests
                 Assert.True(queued.TryGetNextMessage(out var queuedMessage));
                 Assert.Equal(new byte[] { 4 }, queuedMessage.data);
                 Assert.False(queued.TryGetNextMessage(out _));
+            }
+        }
+
+        [Fact]
+        public void ManagersDisposedRightAfterAMessageLeaveTheProcessRunning()
+        {
+            // The test host lives on past an unhandled exception on a pool thread, so the managers run in a process of their own.
+            var program = Path.Combine(Path.GetDirectoryName(typeof(InternetManager).Assembly.Location), "DisposeManagers.exe");
+            var compiled = new CSharpCodeProvider().CompileAssemblyFromSource(
+                new CompilerParameters(new[] { "System.dll", typeof(InternetManager).Assembly.Location }, program) { GenerateExecutable = true }, @"
+                using System.Net; using System.Net.Sockets; using System.Threading; using GallaVia.Net;
+                static class Program
+                {
+                    static int Main()
+                    {
+                        using (var sender = new InternetManager(0))
+                            for (int i = 0; i < 20; i++)
+                            {
+                                int port;
+                                using (var probe = new UdpClient(0)) port = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
+                                var received = new ManualResetEventSlim();
+                                using (var listener = new InternetManager(port))
+                                {
+                                    listener.OnMessageReceived += message => received.Set();
+                                    sender.SendMessage(IPAddress.Loopback, port, new byte[] { 1 });
+                                    if (!received.Wait(5000)) return 1;
+                                }
+                            }
+                        Thread.Sleep(200);
+                        return 0;
+                    }
+                }");
+            Assert.Empty(compiled.Errors);
+            using (var process = Process.Start(new ProcessStartInfo("mono", program) { UseShellExecute = false, RedirectStandardError = true }))
+            {
+                var errors = process.StandardError.ReadToEndAsync();
+                Assert.True(process.WaitForExit(30000));
+                Assert.True(process.ExitCode == 0, errors.Result);
             }
         }
 

@@ -24,8 +24,9 @@ namespace GallaVia.Net
         public void Abort() { Close(); }
         public void Close()
         {
-            udpClient?.Close();
+            var closing = udpClient;
             udpClient = null;
+            closing?.Close();
             receivedMessages = null;
             OnMessageReceived = null;
         }
