@@ -125,6 +125,47 @@ namespace GallaVia.Tests
         }
 
         [Fact]
+        public void UniqueListInsertsOnlyWhereAnItemFits()
+        {
+            var list = new UniqueList<string>(new[] { "apple", "pear" });
+            list.Insert(1, "banana");
+            list.Insert(3, "plum");
+
+            Assert.Equal(new[] { "apple", "banana", "pear", "plum" }, list);
+            Assert.Equal("Item does not fit into index provided", Assert.Throws<ArgumentException>(() => list.Insert(0, "zebra")).Message);
+            Assert.Equal("Duplicates are not allowed", Assert.Throws<ArgumentException>(() => list.Insert(1, "apple")).Message);
+            Assert.Equal("Duplicates are not allowed", Assert.Throws<ArgumentException>(() => list.Insert(4, "plum")).Message);
+
+            var numbers = new UniqueList<int>(new[] { 1, 9 });
+            numbers.InsertRange(1, new[] { 5, 3 });
+            Assert.Equal(new[] { 1, 3, 5, 9 }, numbers);
+        }
+
+        private class Keyed : IComparable<Keyed>
+        {
+            public int Key;
+            public int CompareTo(Keyed other) => Key.CompareTo(other.Key);
+        }
+
+        [Fact]
+        public void UniqueListSortAtMovesAChangedItemToItsPlace()
+        {
+            var items = Enumerable.Range(1, 4).Select(key => new Keyed { Key = key * 10 }).ToArray();
+            var list = new UniqueList<Keyed>(items);
+
+            items[0].Key = 35;
+            list.SortAt(0);
+            Assert.Equal(new[] { 20, 30, 35, 40 }, list.Select(item => item.Key));
+
+            items[3].Key = 5;
+            list.SortAt(3);
+            Assert.Equal(new[] { 5, 20, 30, 35 }, list.Select(item => item.Key));
+
+            list.SortAt(1);
+            Assert.Equal(new[] { 5, 20, 30, 35 }, list.Select(item => item.Key));
+        }
+
+        [Fact]
         public void LimitedListDropsTheOldest()
         {
             var list = new LimitedList<int>(3);

@@ -109,16 +109,16 @@ namespace GallaVia.Lists
         public void Insert(int index, T item)
         {
             int leftIndex = index - 1;
-            int rightIndex = index + 1;
+            int rightIndex = index;
 
 
             if (index < 0 || index > list.Count)
                 throw new ArgumentOutOfRangeException();
 
-            if ((leftIndex >= 0 && item.CompareTo(list[leftIndex]) > 0) || (rightIndex < list.Count && item.CompareTo(list[rightIndex]) < 0))
+            if ((leftIndex >= 0 && item.CompareTo(list[leftIndex]) < 0) || (rightIndex < list.Count && item.CompareTo(list[rightIndex]) > 0))
                 throw new ArgumentException("Item does not fit into index provided");
 
-            if (item.CompareTo(list[index]) == 0)
+            if (Contains(item))
                 throw new ArgumentException("Duplicates are not allowed");
 
 
@@ -132,7 +132,7 @@ namespace GallaVia.Lists
         /// <param name="collection">Items to insert on the list.</param>
         public void InsertRange(int index, IEnumerable<T> collection)
         {
-            InsertRange(index, new UniqueList<T>(collection));
+            foreach (T item in new UniqueList<T>(collection)) Insert(index++, item);
         }
 
         /// <summary>
@@ -141,9 +141,9 @@ namespace GallaVia.Lists
         /// <param name="index">Index to sort.</param>
         public void SortAt(int index)
         {
-            if (list[index].CompareTo(list[index - 1]) > 0)
+            if (index > 0 && list[index].CompareTo(list[index - 1]) < 0)
                 SortUpAt(index);
-            else if (list[index].CompareTo(list[index + 1]) < 0)
+            else if (index < Count - 1 && list[index].CompareTo(list[index + 1]) > 0)
                 SortDownAt(index);
         }
 
@@ -157,7 +157,7 @@ namespace GallaVia.Lists
             if (index < 0 || index >= Count)
                 throw new ArgumentOutOfRangeException();
 
-            while (index > 0 && list[index].CompareTo(list[index - 1]) > 0)
+            while (index > 0 && list[index].CompareTo(list[index - 1]) < 0)
             {
                 Swap(index, index - 1);
                 index--;
@@ -174,7 +174,7 @@ namespace GallaVia.Lists
             if (index < 0 || index >= Count)
                 throw new ArgumentOutOfRangeException();
 
-            while (index < Count - 1 && list[index].CompareTo(list[index + 1]) < 0)
+            while (index < Count - 1 && list[index].CompareTo(list[index + 1]) > 0)
             {
                 Swap(index, index + 1);
                 index++;
