@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using GallaVia.Excel;
 using NPOI.SS.UserModel;
+using NPOI.SS.Util;
 using NPOI.XSSF.UserModel;
 using Xunit;
 
@@ -109,6 +110,21 @@ namespace GallaVia.Tests
             Assert.True(positive);
             Assert.False(unparsed);
             Assert.Throws<InvalidCastException>(() => loaded.Get(2, out bool _));
+        }
+
+        [Fact]
+        public void MergedCellsAreToldFromEmptyOnes()
+        {
+            var npoi = new XSSFWorkbook();
+            var sheet = npoi.CreateSheet("S");
+            sheet.CreateRow(0).CreateCell(0).SetCellValue("merged");
+            sheet.AddMergedRegion(new CellRangeAddress(0, 1, 0, 0));
+            using (var fs = File.Create(PathOf("merged.xlsx")))
+                npoi.Write(fs);
+
+            var row = Workbook.Load(PathOf("merged.xlsx")).GetSheet("S").Get(0);
+            Assert.True(row.GetIsMergedCell(0));
+            Assert.False(row.GetIsMergedCell(1));
         }
     }
 }

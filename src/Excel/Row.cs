@@ -158,6 +158,6 @@ namespace GallaVia.Excel
         #endregion
         #endregion
 
-        public bool GetIsMergedCell(int col) => GetRow?.GetCell(col).IsMergedCell ?? false;
+        public bool GetIsMergedCell(int col) => GetRow?.GetCell(col)?.IsMergedCell ?? false;
     }
 }

@@ -194,7 +194,7 @@ namespace GallaVia.Files
         /// <returns>The file stream. Use <c>FileStream.Close()</c> to release resources immediately.</returns>
         public virtual FileStream GetWriteStream(FileMode fileMode = FileMode.OpenOrCreate, FileAccess fileAccess = FileAccess.ReadWrite, FileShare fileShare = FileShare.None)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(Filepath));
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(Filepath)));
             return File.Open(Filepath, fileMode, fileAccess, fileShare);
         }
 
@@ -452,7 +452,7 @@ namespace GallaVia.Files
         #region Static
         public static FileManager Create(string filePath, bool createFolders = true)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(filePath));
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(filePath)));
             File.Create(filePath).Close();
 
             return new FileManager(filePath);
