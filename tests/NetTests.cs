@@ -82,9 +82,8 @@ namespace GallaVia.Tests
             Assert.Empty(compiled.Errors);
             using (var process = Process.Start(new ProcessStartInfo("mono", program) { UseShellExecute = false, RedirectStandardError = true }))
             {
-                var errors = process.StandardError.ReadToEndAsync();
                 Assert.True(process.WaitForExit(30000));
-                Assert.True(process.ExitCode == 0, errors.Result);
+                Assert.True(process.ExitCode == 0, process.StandardError.ReadToEnd());
             }
         }
 
