@@ -9,14 +9,8 @@ using Xunit;
 
 namespace GallaVia.Tests
 {
-    public class ExcelTests : IDisposable
+    public class ExcelTests : TemporaryFolderTests
     {
-        private readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "gallavia-excel-" + Guid.NewGuid())).FullName;
-
-        public void Dispose() => Directory.Delete(folder, true);
-
-        private string PathOf(string name) => Path.Combine(folder, name);
-
         [Fact]
         public void SavedValuesLoadBack()
         {

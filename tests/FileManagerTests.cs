@@ -7,14 +7,8 @@ using Xunit;
 
 namespace GallaVia.Tests
 {
-    public class FileManagerTests : IDisposable
+    public class FileManagerTests : TemporaryFolderTests
     {
-        private readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "gallavia-files-" + Guid.NewGuid())).FullName;
-
-        public void Dispose() => Directory.Delete(folder, true);
-
-        private string PathOf(string name) => Path.Combine(folder, name);
-
         private string CreateFile(string name, string text)
         {
             var file = FileManager.Create(PathOf(name));

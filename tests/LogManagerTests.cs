@@ -4,19 +4,18 @@ using Xunit;
 
 namespace GallaVia.Tests
 {
-    public class LogManagerTests : IDisposable
+    public class LogManagerTests : TemporaryFolderTests
     {
-        private readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "gallavia-log-" + Guid.NewGuid())).FullName;
         private readonly StringWriter console = new StringWriter();
         private readonly TextWriter standardOut = Console.Out;
 
         public LogManagerTests() => Console.SetOut(console);
 
-        public void Dispose()
+        public override void Dispose()
         {
             Console.SetOut(standardOut);
             if (LogManager.IsInitialized) LogManager.Close();
-            Directory.Delete(folder, true);
+            base.Dispose();
         }
 
         private string LogFile => Path.Combine(folder, "logs", "app.log");

@@ -9,13 +9,12 @@ namespace GallaVia.Tests
     /// <summary> The working folder belongs to the whole process, so these tests run apart from the others. </summary>
     [CollectionDefinition(nameof(WorkingFolderTests), DisableParallelization = true)]
     [Collection(nameof(WorkingFolderTests))]
-    public class WorkingFolderTests
+    public class WorkingFolderTests : TemporaryFolderTests
     {
         [Fact]
         public void FileNamesAloneAreMadeInTheWorkingFolder()
         {
             var previous = Environment.CurrentDirectory;
-            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "gallavia-cwd-" + Guid.NewGuid())).FullName;
             try
             {
                 Environment.CurrentDirectory = folder;
@@ -24,14 +23,10 @@ namespace GallaVia.Tests
                 workbook.CreateSheet("S");
                 workbook.Save("report").Dispose();
 
-                Assert.True(File.Exists(Path.Combine(folder, "local.txt")));
-                Assert.Equal("S", Workbook.Load(Path.Combine(folder, "report")).GetSheetAt(0).Name);
+                Assert.True(File.Exists(PathOf("local.txt")));
+                Assert.Equal("S", Workbook.Load(PathOf("report")).GetSheetAt(0).Name);
             }
-            finally
-            {
-                Environment.CurrentDirectory = previous;
-                Directory.Delete(folder, true);
-            }
+            finally { Environment.CurrentDirectory = previous; }
         }
     }
 }
