@@ -602,8 +602,8 @@ namespace GallaVia
 
       public static int InStepsOf(this int value, int step, bool rounded = false) =>
           rounded
-          ? ((int)Math.Round(value / (float)step) * step)
-          : ((int)Math.Floor(value / (float)step) * step);
+          ? ((int)Math.Round(value / (double)step) * step)
+          : ((int)Math.Floor(value / (double)step) * step);
       public static float InStepsOf(this float value, int step, bool rounded = false) =>
           rounded
           ? ((float)Math.Round(value / step) * step)
@@ -614,8 +614,8 @@ namespace GallaVia
           : ((float)Math.Floor(value / step) * step);
       public static long InStepsOf(this long value, long step, bool rounded = false) =>
           rounded
-          ? ((long)Math.Round(value / (float)step) * step)
-          : ((long)Math.Floor(value / (float)step) * step);
+          ? ((long)Math.Round(value / (double)step) * step)
+          : ((long)Math.Floor(value / (double)step) * step);
       public static float InStepsOf(this float value, long step, bool rounded = false) =>
           rounded
           ? ((float)Math.Round(value / step) * step)
@@ -628,8 +628,8 @@ namespace GallaVia
 
       public static int InStepsOf(this int value, int step, int offset, bool rounded = false) =>
           rounded
-          ? (((value + offset) / (float)step).RoundToInt() * step - offset)
-          : (((value + offset) / (float)step).FloorToInt() * step - offset);
+          ? (((value + offset) / (double)step).RoundToInt() * step - offset)
+          : (((value + offset) / (double)step).FloorToInt() * step - offset);
       public static float InStepsOf(this float value, int step, int offset, bool rounded = false) =>
           rounded
           ? ((float)Math.Round((value + offset) / step) * step - offset)
@@ -640,8 +640,8 @@ namespace GallaVia
           : ((float)Math.Floor((value + offset) / step) * step - offset);
       public static long InStepsOf(this long value, long step, long offset, bool rounded = false) =>
           rounded
-          ? (((value + offset) / (float)step).RoundToLong() * step - offset)
-          : (((value + offset) / (float)step).FloorToLong() * step - offset);
+          ? (((value + offset) / (double)step).RoundToLong() * step - offset)
+          : (((value + offset) / (double)step).FloorToLong() * step - offset);
       public static float InStepsOf(this float value, long step, long offset, bool rounded = false) =>
           rounded
           ? ((float)Math.Round((value + offset) / step) * step - offset)

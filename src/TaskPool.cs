@@ -52,7 +52,7 @@ namespace GallaVia
                     var index = taskList.FindIndex(t => t.IsCompleted);
                     if (index >= 0)
                     {
-                        taskList[index] = Task.Run(action);
+                        taskList[index] = taskList[index].IsFaulted ? Task.WhenAll(taskList[index], Task.Run(action)) : Task.Run(action);
                         break;
                     }
                 }
@@ -80,7 +80,7 @@ namespace GallaVia
                     var index = taskList.FindIndex(t => t.IsCompleted);
                     if (index >= 0)
                     {
-                        taskList[index] = Task.Run(func);
+                        taskList[index] = taskList[index].IsFaulted ? Task.WhenAll(taskList[index], Task.Run(func)) : Task.Run(func);
                         break;
                     }
                 }

@@ -94,10 +94,12 @@ namespace GallaVia.Tests
             using (var fs = File.Create(PathOf("types.xlsx")))
                 npoi.Write(fs);
 
-            var loaded = Workbook.Load(PathOf("types.xlsx")).GetSheet("S").Get(0);
+            var sheet = Workbook.Load(PathOf("types.xlsx")).GetSheet("S");
+            var loaded = sheet.Get(0);
             var texts = Enumerable.Range(0, 7).Select(col => { loaded.Get(col, out string v); return v; });
 
             Assert.Equal(new[] { 1.5.ToString(), "text", "A1*2", "", "False", FormulaError.DIV0.Code.ToString(), null }, texts);
+            Assert.Equal(texts, sheet.GetRowValues(0, 7));
 
             loaded.Get(0, out bool positive);
             loaded.Get(1, out bool unparsed);

@@ -32,12 +32,17 @@ namespace GallaVia.Tests
         [MemberData(nameof(BufferCapacities))]
         public void ReadsLinesOneAfterAnother(int bufferCapacity)
         {
-            var file = Open(CreateFile("lines.txt", "Hello\nWorld\n"), bufferCapacity);
+            var file = Open(CreateFile("lines.txt", "Hello\r\nWorld\n"), bufferCapacity);
+            Assert.Equal(bufferCapacity, file.ReadBufferCapacity);
 
             Assert.Equal("Hello", file.ReadLine());
             Assert.False(file.EndOfFileReached);
             Assert.Equal("World", file.ReadLine());
             Assert.True(file.EndOfFileReached);
+
+            file.ReadBufferCapacity = 32;
+            file.Position = 0;
+            Assert.Equal((32, "Hello"), (file.ReadBufferCapacity, file.ReadLine()));
         }
 
         [Theory]

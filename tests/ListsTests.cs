@@ -136,6 +136,11 @@ namespace GallaVia.Tests
             Assert.Equal("Duplicates are not allowed", Assert.Throws<ArgumentException>(() => list.Insert(1, "apple")).Message);
             Assert.Equal("Duplicates are not allowed", Assert.Throws<ArgumentException>(() => list.Insert(4, "plum")).Message);
 
+            list[1] = "blueberry";
+            Assert.Throws<ArgumentException>(() => list[1] = "zebra");
+            Assert.Throws<ArgumentException>(() => list[1] = "pear");
+            Assert.Equal(new[] { "apple", "blueberry", "pear", "plum" }, list);
+
             var numbers = new UniqueList<int>(new[] { 1, 9 });
             numbers.InsertRange(1, new[] { 5, 3 });
             Assert.Equal(new[] { 1, 3, 5, 9 }, numbers);
@@ -165,6 +170,34 @@ namespace GallaVia.Tests
             Assert.Equal(new[] { 5, 20, 30, 35 }, list.Select(item => item.Key));
         }
 
+        private class SortableList : OrderedList<Keyed>
+        {
+            public SortableList(IEnumerable<Keyed> items) : base(items) { }
+            public void InsertAt(int index, int key) => Insert(index, new Keyed { Key = key });
+            public void SortItemAt(int index) => SortAt(index);
+        }
+
+        [Fact]
+        public void OrderedListSubclassInsertsAndSortsAscending()
+        {
+            var items = Enumerable.Range(1, 3).Select(key => new Keyed { Key = key * 10 }).ToArray();
+            var list = new SortableList(items);
+            list.InsertAt(3, 40);
+            list.InsertAt(0, 5);
+            list.InsertAt(2, 15);
+            Assert.Equal(new[] { 5, 10, 15, 20, 30, 40 }, list.Select(item => item.Key));
+            Assert.Equal("Item does not fit into index provided", Assert.Throws<ArgumentException>(() => list.InsertAt(1, 30)).Message);
+            Assert.Equal("Duplicates are not currently allowed", Assert.Throws<ArgumentException>(() => list.InsertAt(1, 10)).Message);
+
+            items[0].Key = 35;
+            list.SortItemAt(1);
+            items[2].Key = 1;
+            list.SortItemAt(3);
+            list.SortItemAt(0);
+            list.SortItemAt(5);
+            Assert.Equal(new[] { 1, 5, 15, 20, 35, 40 }, list.Select(item => item.Key));
+        }
+
         [Fact]
         public void LimitedListDropsTheOldest()
         {
@@ -179,6 +212,15 @@ namespace GallaVia.Tests
             Assert.Equal(2, list.Capacity);
             Assert.Equal(new[] { 5, 6 }, Enumerable.Range(0, list.Count).Select(i => list[i]));
             Assert.Throws<IndexOutOfRangeException>(() => list[2]);
+
+            var full = new LimitedList<int>(3);
+            full.AddRange(new[] { 1, 2, 3, 4, 5 });
+            full.Insert(3, 6);
+            full.Insert(2, 9);
+            Assert.Equal(new[] { 5, 9, 6 }, Enumerable.Range(0, full.Count).Select(i => full[i]));
+            full.InsertRange(1, new[] { 7, 8 });
+            Assert.Equal(new[] { 8, 9, 6 }, Enumerable.Range(0, full.Count).Select(i => full[i]));
+            Assert.Equal(3, full.Capacity);
         }
 
         [Fact]

@@ -54,6 +54,7 @@ namespace GallaVia.Tests
             Assert.Equal((3, -3L, -2), (2.6f.RoundToInt(), (-2.5).FloorToLong(), (-2.5m).CeilingToInt()));
             Assert.Equal((4, 6, 5, 5), (5.InStepsOf(2), 5.InStepsOf(3, true), 5.InStepsOf(2, 1), 5.InStepsOf(2, 1, true)));
             Assert.Equal((7.5f, 10L), (8.2f.InStepsOf(2.5f), 12L.InStepsOf(5L, true)));
+            Assert.Equal((1733961600000L, 1733961599993L, 123456780), (1733961600123L.InStepsOf(1000L), 1733961600123L.InStepsOf(1000L, 7L), 123456789.InStepsOf(10)));
             Assert.Equal((4, 0, 2.5), ((-1).Normalize(5), (-10).Normalize(5), 7.5.Normalize(5)));
         }
 

@@ -132,11 +132,11 @@ namespace GallaVia.Tests
             int serverPort = FreePort();
             var server = new IPEndPoint(IPAddress.Loopback, serverPort);
             using (var scm = new SCM(serverPort))
-            using (var client = new InternetManager(FreePort()))
-            using (var security = new NetSecurity())
+            using (var first = new InternetManager(FreePort()))
+            using (var second = new InternetManager(FreePort()))
+            using (var firstSecurity = new NetSecurity())
+            using (var secondSecurity = new NetSecurity())
             {
-                var replies = new BlockingCollection<byte[]>();
-                client.OnMessageReceived += message => replies.Add(message.data);
                 var requests = new BlockingCollection<string>();
                 scm.Listeners[1] = (request, reply) =>
                 {
@@ -146,24 +146,39 @@ namespace GallaVia.Tests
                     return true;
                 };
 
-                client.SendMessage(server, new ByteList(CM.Protocol).Append(7).Append(new[] { CM.RESERVED_SECTION }).Append(security.GetPublicKeyCopy()).ToArray());
-                var answer = (ByteArray)Take(replies);
-                Assert.Equal(CM.Protocol, answer.GetBytes(CM.Protocol.Length));
-                Assert.Equal(7, answer.GetInt());
-                Assert.Equal(CM.RESERVED_SECTION, answer.GetByte());
-                security.Initialize(answer.GetByteArray(answer.Length - answer.Index));
+                BlockingCollection<byte[]> ExchangeKeys(InternetManager client, NetSecurity security)
+                {
+                    var replies = new BlockingCollection<byte[]>();
+                    client.OnMessageReceived += message => replies.Add(message.data);
+                    client.SendMessage(server, new ByteList(CM.Protocol).Append(7).Append(new[] { CM.RESERVED_SECTION }).Append(security.GetPublicKeyCopy()).ToArray());
+                    var answer = (ByteArray)Take(replies);
+                    Assert.Equal(CM.Protocol, answer.GetBytes(CM.Protocol.Length));
+                    Assert.Equal(7, answer.GetInt());
+                    Assert.Equal(CM.RESERVED_SECTION, answer.GetByte());
+                    security.Initialize(answer.GetByteArray(answer.Length - answer.Index));
+                    return replies;
+                }
+                var firstReplies = ExchangeKeys(first, firstSecurity);
+                var secondReplies = ExchangeKeys(second, secondSecurity);
 
-                var hello = security.Encrypt(ByteConverter.GetBytes("hello"));
-                client.SendMessage(server, new ByteList(ByteConverter.GetBytes("Elsewhere")).Append(7).Append(new byte[] { 1 }).Append(hello).ToArray());
-                client.SendMessage(server, new ByteList(CM.Protocol).Append(7).Append(new byte[] { 1 }).Append(hello).ToArray());
+                string Ask(InternetManager client, NetSecurity security, BlockingCollection<byte[]> replies, string text)
+                {
+                    var encrypted = security.Encrypt(ByteConverter.GetBytes(text));
+                    client.SendMessage(server, new ByteList(ByteConverter.GetBytes("Elsewhere")).Append(7).Append(new byte[] { 1 }).Append(encrypted).ToArray());
+                    client.SendMessage(server, new ByteList(CM.Protocol).Append(7).Append(new byte[] { 1 }).Append(encrypted).ToArray());
+                    Assert.Equal(text, Take(requests));
 
-                Assert.Equal("hello", Take(requests));
-                var decrypted = (ByteArray)security.Decrypt(Take(replies));
-                Assert.Equal(CM.Protocol, decrypted.GetBytes(CM.Protocol.Length));
-                Assert.Equal((7, (byte)1), (decrypted.GetInt(), decrypted.GetByte()));
-                Assert.Equal("HELLO", ByteConverter.GetString(decrypted.GetBytes(decrypted.Length - decrypted.Index)));
+                    var reply = (ByteArray)Take(replies);
+                    Assert.Equal(CM.Protocol, reply.GetBytes(CM.Protocol.Length));
+                    Assert.Equal((7, (byte)1), (reply.GetInt(), reply.GetByte()));
+                    return ByteConverter.GetString(security.Decrypt(reply.GetBytes(reply.Length - reply.Index)));
+                }
+                Assert.Equal("HELLO", Ask(first, firstSecurity, firstReplies, "hello"));
+                Assert.Equal("AGAIN", Ask(second, secondSecurity, secondReplies, "again"));
+                Assert.Equal("ONCE MORE", Ask(first, firstSecurity, firstReplies, "once more"));
                 Assert.Empty(requests);
-                Assert.Empty(replies);
+                Assert.Empty(firstReplies);
+                Assert.Empty(secondReplies);
             }
         }
     }

@@ -57,6 +57,16 @@ namespace GallaVia.Tests
         }
 
         [Fact]
+        public async Task TaskPoolWaitAllReportsAFaultedTaskAfterItsPlaceIsTaken()
+        {
+            var pool = new TaskPool(1);
+            await pool.EnqueueTaskAsync(() => throw new InvalidOperationException("failed"));
+            await pool.EnqueueTaskAsync(() => { });
+
+            Assert.Equal("failed", (await Assert.ThrowsAsync<InvalidOperationException>(() => pool.WaitAll())).Message);
+        }
+
+        [Fact]
         public async Task RunAllRunsEveryItem()
         {
             var seen = new ConcurrentBag<int>();

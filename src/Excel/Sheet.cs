@@ -31,9 +31,9 @@ namespace GallaVia.Excel
         #region Methods
         /// <returns>List of cell values</returns>
         public Row Get(int row) => new Row(this, row);
-        public void Get(int row, int column, out string value) => value = GetCell(row, column)?.StringCellValue ?? null;
+        public void Get(int row, int column, out string value) => Get(row).Get(column, out value);
         public void Set(int row, int column, string value) => GetOrCreateCell(row, column)?.SetCellValue(value);
-        public void Get(int row, int column, out bool value) => value = GetCell(row, column)?.BooleanCellValue ?? false;
+        public void Get(int row, int column, out bool value) => Get(row).Get(column, out value);
         public void Set(int row, int column, bool value) => GetOrCreateCell(row, column).SetCellValue(value);
         public void Get(int row, int column, out System.DateTime value) => value = GetCell(row, column)?.DateCellValue ?? new System.DateTime();
         public void Set(int row, int column, System.DateTime value) => GetOrCreateCell(row, column).SetCellValue(value);
@@ -88,7 +88,7 @@ namespace GallaVia.Excel
             var rows = new string[length];
             for (var i = 0; i < length; i++)
             {
-                rows[i] = irow.GetCell(i + startIndex)?.StringCellValue;
+                Get(row).Get(i + startIndex, out rows[i]);
             }
 
             return rows;

@@ -24,8 +24,8 @@ namespace GallaVia.Files
 
         public int ReadBufferCapacity
         {
-            get { lock (readBuffer) { return readBuffer.Capacity; } }
-            set { lock (readBuffer) { readBuffer.Capacity = value; } }
+            get { if (readBuffer == null) return 0; lock (readBuffer) { return readBuffer.Capacity; } }
+            set { if (readBuffer == null) readBuffer = new List<byte>(value); else lock (readBuffer) { readBuffer.Capacity = value; } }
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace GallaVia.Files
                         readBuffer.RemoveAt(0);
                         pos++;
 
-                        if (c == Environment.NewLine)
+                        if (c == "\n")
                         {
                             newLineFound = true;
                             CheckReadBuffer();
@@ -236,7 +236,7 @@ namespace GallaVia.Files
                     while (!((c = fs.ReadByte()) < 0))
                     {
                         pos++;
-                        if ((s = ((char)c).ToString()) == Environment.NewLine) break;
+                        if ((s = ((char)c).ToString()) == "\n") break;
 
                         sb.Append(s);
                     }
@@ -246,6 +246,8 @@ namespace GallaVia.Files
                     CheckReadBuffer(fs);
                 }
 
+            // a line ends with '\n', or with "\r\n" as Environment.NewLine on Windows
+            if (sb.Length > 0 && sb[sb.Length - 1] == '\r') sb.Length--;
             return sb.ToString();
         }
 
@@ -309,7 +311,7 @@ namespace GallaVia.Files
                     fs.Position = Position;
                     data = fs.ReadByte();
 
-                    pos++;
+                    if (data >= 0) pos++;
                     EndOfFileReached = fs.Position >= fs.Length;
                 }
 
@@ -434,6 +436,7 @@ namespace GallaVia.Files
             }
             catch (Exception)
             {
+                lock (writeBuffer) { OnSaveFailed?.Invoke(writeBuffer.ToArray()); }
                 return false;
             }
         }
@@ -452,7 +455,7 @@ namespace GallaVia.Files
         #region Static
         public static FileManager Create(string filePath, bool createFolders = true)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(filePath)));
+            if (createFolders) Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(filePath)));
             File.Create(filePath).Close();
 
             return new FileManager(filePath);

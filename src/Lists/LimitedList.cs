@@ -59,6 +59,7 @@ namespace GallaVia.Lists
         /// <param name="item">Item to add to the list.</param>
         public void Add(T item)
         {
+            if (Capacity == 0) return;
             if (list.Count == Capacity)
                 list.RemoveAt(0);
 
@@ -73,9 +74,9 @@ namespace GallaVia.Lists
         public void AddRange(IEnumerable<T> collection)
         {
             if (Count + collection.Count() > Capacity)
-                list.RemoveRange(0, Count + collection.Count() - Capacity);
+                list.RemoveRange(0, Math.Min(Count, Count + collection.Count() - Capacity));
 
-            list.AddRange(collection);
+            list.AddRange(collection.Skip(collection.Count() - Capacity));
         }
 
 
@@ -144,8 +145,12 @@ namespace GallaVia.Lists
         /// <param name="item">Item to be inserted.</param>
         public void Insert(int index, T item)
         {
+            if (Capacity == 0) return;
             if (list.Count == Capacity)
+            {
                 list.RemoveAt(0);
+                index = Math.Max(0, index - 1);
+            }
 
             list.Insert(index, item);
         }
@@ -157,10 +162,12 @@ namespace GallaVia.Lists
         /// <param name="collection">The collection whose elements should be inserted into the list.</param>
         public void InsertRange(int index, IEnumerable<T> collection)
         {
-            if (Count + collection.Count() > Capacity)
-                list.RemoveRange(0, Count + collection.Count() - Capacity);
-
+            int capacity = Capacity;
             list.InsertRange(index, collection);
+
+            if (Count > capacity)
+                list.RemoveRange(0, Count - capacity);
+            Capacity = capacity;
         }
 
         /// <summary>

@@ -67,6 +67,7 @@ namespace GallaVia.Lists
             branchStartingNode.ChangeParent(null);
 
             RemoveBranchRecursion(branchStartingNode);
+            if (branchStartingNode == top) top = null;
         }
 
         protected void RemoveBranchRecursion(TreeNode currentNode)
@@ -81,7 +82,7 @@ namespace GallaVia.Lists
 
         public void Dispose() 
         {
-            RemoveBranchRecursion(top);
+            if (top != null) RemoveBranchRecursion(top);
             top = null;
             children.Clear();
             children = null;

@@ -205,10 +205,10 @@ namespace GallaVia.Lists
             if (index < 0 || index > list.Count)
                 throw new ArgumentOutOfRangeException();
 
-            if ((index - 1 >= 0 && item.CompareTo(list[index - 1]) > 0) || (index + 1 < list.Count && item.CompareTo(list[index + 1]) < 0))
+            if ((index - 1 >= 0 && item.CompareTo(list[index - 1]) < 0) || (index < list.Count && item.CompareTo(list[index]) > 0))
                 throw new ArgumentException("Item does not fit into index provided");
 
-            if (!AllowDuplicates && (item.CompareTo(list[index]) == 0 || item.CompareTo(list[index + 1]) == 0 || item.CompareTo(list[index - 1]) == 0))
+            if (!AllowDuplicates && Contains(item))
                 throw new ArgumentException("Duplicates are not currently allowed");
 
 
@@ -242,9 +242,9 @@ namespace GallaVia.Lists
         /// <param name="index">Index to sort.</param>
         protected virtual void SortAt(int index)
         {
-            if (list[index].CompareTo(list[index - 1]) > 0)
+            if (index > 0 && list[index].CompareTo(list[index - 1]) < 0)
                 SortUpAt(index);
-            else if (list[index].CompareTo(list[index + 1]) < 0)
+            else if (index < Count - 1 && list[index].CompareTo(list[index + 1]) > 0)
                 SortDownAt(index);
         }
 
@@ -257,7 +257,7 @@ namespace GallaVia.Lists
             if (index < 0 || index >= Count)
                 return;
 
-            while (index > 0 && list[index].CompareTo(list[index - 1]) > 0)
+            while (index > 0 && list[index].CompareTo(list[index - 1]) < 0)
             {
                 Swap(index, index - 1);
                 index--;
@@ -273,7 +273,7 @@ namespace GallaVia.Lists
             if (index < 0 || index >= Count)
                 return;
 
-            while (index < Count - 1 && list[index].CompareTo(list[index + 1]) < 0)
+            while (index < Count - 1 && list[index].CompareTo(list[index + 1]) > 0)
             {
                 Swap(index, index + 1);
                 index++;

@@ -43,6 +43,7 @@ namespace GallaVia.Lists
         /// <param name="t">Item to add to the top of the list.</param>
         public void Push(T t)
         {
+            if (list.Capacity == 0) return;
             if (list.Count == list.Capacity)
                 list.RemoveAt(0);
 

@@ -14,7 +14,17 @@ namespace GallaVia.Lists
         where T : IComparable<T>
     {
         #region Instance properties and fields
-        public T this[int index] { get => list[index]; set => Insert(index, value); }
+        public T this[int index]
+        {
+            get => list[index];
+            set
+            {
+                if ((index > 0 && value.CompareTo(list[index - 1]) <= 0) || (index < Count - 1 && value.CompareTo(list[index + 1]) >= 0))
+                    throw new ArgumentException("Item does not fit into index provided");
+
+                list[index] = value;
+            }
+        }
         /// <summary>
         /// Gets the number of items this list currently has.
         /// </summary>

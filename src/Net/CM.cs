@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Concurrent;
+using System.Linq;
 using System.Net;
 using System.Text;
 
@@ -21,6 +23,11 @@ namespace GallaVia.Net
 
         protected NetSecurity netSecurity = new NetSecurity();
 
+        /// <summary> The security of each peer that exchanged keys with this side; <see cref="netSecurity"/> serves the others </summary>
+        protected readonly ConcurrentDictionary<IPEndPoint, NetSecurity> peerSecurity = new ConcurrentDictionary<IPEndPoint, NetSecurity>();
+
+        protected NetSecurity GetNetSecurity(IPEndPoint ip) => peerSecurity.TryGetValue(ip, out NetSecurity security) ? security : netSecurity;
+
         protected CM (int myPort)
         {
             internetManager = new InternetManager(myPort);
@@ -37,10 +44,10 @@ namespace GallaVia.Net
                 byte section = ba.GetByte();
                 if (section == RESERVED_SECTION)
                     OnReservedSectionReceived(msg.remoteIP, identifier, ba);
-                else if (netSecurity.Initialized)
+                else if (GetNetSecurity(msg.remoteIP).Initialized)
                 {
                     // dcrypt data
-                    ba = (ByteArray)netSecurity.Decrypt(ba.GetByteArray(ba.Length - ba.Index));
+                    ba = (ByteArray)GetNetSecurity(msg.remoteIP).Decrypt(ba.GetByteArray(ba.Length - ba.Index));
                     OnMessageReceived(msg.remoteIP, identifier, section, ba);
                 }
             }
@@ -54,7 +61,12 @@ namespace GallaVia.Net
         /// <summary> Send An Encrypted Message </summary>
         protected virtual void SendMessage(IPEndPoint ip, byte[] data)
         {
-            internetManager.SendMessage(ip, netSecurity.Initialized ? netSecurity.Encrypt(data) : data);
+            // protocol, identifier and section stay plain, as the receiver reads them before it decrypts
+            int headerLength = Protocol.Length + IDENTIFIER_LENGTH + 1;
+            var security = GetNetSecurity(ip);
+            internetManager.SendMessage(ip, security.Initialized
+                ? ByteConverter.Merge(data.Take(headerLength).ToArray(), security.Encrypt(data.Skip(headerLength).ToArray()))
+                : data);
         }
         
         protected static bool FollowsProtocol (ByteArray ba)
@@ -74,6 +86,7 @@ namespace GallaVia.Net
         {
             internetManager?.Dispose();
             netSecurity?.Dispose();
+            foreach (var security in peerSecurity.Values) security.Dispose();
         }
     }
 }

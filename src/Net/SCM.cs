@@ -21,11 +21,12 @@ namespace GallaVia.Net
             // if client is attempting to initialize encryption
             if (!ba.EndReached)
             {
-                var myPK = netSecurity.GetPublicKeyCopy();
+                var security = peerSecurity.GetOrAdd(remoteIP, ip => new NetSecurity());
+                var myPK = security.GetPublicKeyCopy();
 
                 // initialize encryption
-                if (!netSecurity.Initialized)
-                    netSecurity.Initialize(ba.GetByteArray(myPK.Length));
+                if (!security.Initialized)
+                    security.Initialize(ba.GetByteArray(myPK.Length));
 
                 // send own PK
                 SendMessage_Plain(remoteIP, bl.Append(myPK).ToArray());

@@ -33,7 +33,7 @@ namespace GallaVia.Security
             set {
                 if (value < 6)
                     throw new System.ArgumentOutOfRangeException
-                    ("Passwords with Length less than 6 are not allowed for your own security.");
+                    (nameof(value), "Passwords with Length less than 6 are not allowed for your own security.");
                 else
                     minimumPasswordLength = value;
             }
