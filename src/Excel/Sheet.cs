@@ -86,9 +86,10 @@ namespace GallaVia.Excel
             if (startIndex < 0) throw new System.ArgumentOutOfRangeException(nameof(startIndex), $"{nameof(startIndex)} must be greater than or equal to zero.");
 
             var rows = new string[length];
+            var cells = Get(row);
             for (var i = 0; i < length; i++)
             {
-                Get(row).Get(i + startIndex, out rows[i]);
+                cells.Get(i + startIndex, out rows[i]);
             }
 
             return rows;
