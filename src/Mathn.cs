@@ -11,11 +11,11 @@ namespace GallaVia
       /// <summary>
       ///     <para>The well-known 3.14159265358979... value (Read Only).</para>
       /// </summary>
-      public const float PI = 3.14159274f;
+      public const float PI = (float)Math.PI;
       /// <summary>
       ///     <para>The full circle constant, two times PI (Read Only).</para>
       /// </summary>
-      public const float Tau = 6.28318548f;
+      public const float Tau = 2 * PI;
       /// <summary>
       ///     <para>A representation of positive infinity (Read Only).</para>
       /// </summary>
@@ -27,11 +27,11 @@ namespace GallaVia
       /// <summary>
       ///     <para>Degrees-to-radians conversion constant (Read Only).</para>
       /// </summary>
-      public const float Deg2Rad = 0.0174532924f;
+      public const float Deg2Rad = PI / 180;
       /// <summary>
       ///     <para>Radians-to-degrees conversion constant (Read Only).</para>
       /// </summary>
-      public const float Rad2Deg = 57.29578f;
+      public const float Rad2Deg = 1 / Deg2Rad;
       /// <summary>
       ///     <para>A tiny floating point value (Read Only).</para>
       /// </summary>
