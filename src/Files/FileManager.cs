@@ -121,7 +121,7 @@ namespace GallaVia.Files
         {
             if ((this.flushInterval = flushInterval) > TimeSpan.Zero)
             {
-                if (timer == null) timer = new Timer(new System.Threading.TimerCallback(Flush), null, flushInterval, flushInterval);
+                if (timer == null) timer = new Timer(Flush, null, flushInterval, flushInterval);
                 else timer.Change(flushInterval, flushInterval);
             }
             else StopTimer();

@@ -18,7 +18,7 @@ namespace GallaVia.Net
         {
             receivedMessages = new ConcurrentQueue<InternetMessage>();
             udpClient = new UdpClient(port);
-            udpClient.BeginReceive(new AsyncCallback(UdpListenerCallback), null);
+            udpClient.BeginReceive(UdpListenerCallback, null);
         }
 
         public void Abort() { Close(); }
@@ -115,7 +115,7 @@ namespace GallaVia.Net
                 }
             }
             catch (Exception e) { Debug.InternalLog.Instance?.WriteLine($"InternetManager.UdpListenerCallback.Exception({e.GetType()}): {e.Message}"); }
-            finally { udpClient?.BeginReceive(new AsyncCallback(UdpListenerCallback), null); }
+            finally { udpClient?.BeginReceive(UdpListenerCallback, null); }
         }
         
         private bool TryReceive(IAsyncResult asyncResult, out IPEndPoint remoteIP, out InternetMessage message)
