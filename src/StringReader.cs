@@ -53,7 +53,7 @@ namespace GallaVia
                 // Looking for a Number (aswell as a negative sign)
                 else if (Char.IsDigit(line[index]) || ((line[index] == '-' || line[index] == '.') && index + 1 < line.Length && Char.IsDigit(line[index + 1])))
                 {
-                    StringBuilder str = new StringBuilder((int)line[index]);
+                    StringBuilder str = new StringBuilder();
                     while (index < line.Length && (Char.IsDigit(line[index])
                         || (line[index] == '.' || line[index] == 'E' || line[index] == '-')))
                         str.Append(line[index++]);
@@ -62,7 +62,7 @@ namespace GallaVia
                 // Looking for a word
                 else if (Char.IsLetter(line[index]))
                 {
-                    StringBuilder str = new StringBuilder((int)line[index]);
+                    StringBuilder str = new StringBuilder();
                     while (index < line.Length && Char.IsLetterOrDigit(line[index]))
                         str.Append(line[index++]);
                     return str.ToString();

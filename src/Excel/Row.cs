@@ -113,7 +113,7 @@ namespace GallaVia.Excel
             switch (icell.CellType)
             {
                 case CellType.Unknown: throw new InvalidCastException($"Cannot convert from {icell.CellType} to {value.GetType()}.");
-                case CellType.Numeric: value = icell.NumericCellValue > 0 ? true : false; break;
+                case CellType.Numeric: value = icell.NumericCellValue > 0; break;
                 case CellType.String: bool.TryParse(icell.StringCellValue, out value); break;
                 case CellType.Formula: throw new InvalidCastException($"Cannot convert from {icell.CellType} to {value.GetType()}.");
                 case CellType.Blank: break;

@@ -110,7 +110,8 @@ namespace GallaVia.Lists
 
             public TreeNode(T value, TreeNode parent)
             {
-                T a = value; if (a == null) throw new ArgumentNullException(nameof(value)); Value = a;
+                if (value == null) throw new ArgumentNullException(nameof(value));
+                Value = value;
 
                 if ((Parent = parent) != null)
                 {

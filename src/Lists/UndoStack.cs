@@ -80,7 +80,7 @@ namespace GallaVia.Lists
         /// <summary>
         /// Gets the number of items in the list.
         /// </summary>
-        public int Count => ((ICollection)list).Count;
+        public int Count => list.Count;
 
         /// <summary>
         /// Gets an object that can be used to synchronize access to the ICollection.
@@ -93,10 +93,10 @@ namespace GallaVia.Lists
         bool ICollection.IsSynchronized => ((ICollection)list).IsSynchronized;
 
         public void Clear() => list.Clear();
-        public IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)list).GetEnumerator();
+        public IEnumerator<T> GetEnumerator() => list.GetEnumerator();
 
 
-        IEnumerator IEnumerable.GetEnumerator() => ((IEnumerable<T>)list).GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => list.GetEnumerator();
 
         void ICollection.CopyTo(Array array, int index) => ((ICollection)list).CopyTo(array, index);
     }

@@ -21,7 +21,6 @@ namespace GallaVia.Security
             // Salt and IV
             var saltStringBytes = GenerateRandomEntropy();
             var ivStringBytes = GenerateRandomEntropy();
-            var plainTextBytes = data;
             using (var deriveBytes = new Rfc2898DeriveBytes(password, saltStringBytes, DerivationIterations))
             {
                 var keyBytes = deriveBytes.GetBytes(Keysize / 8);
@@ -36,7 +35,7 @@ namespace GallaVia.Security
                         {
                             using (var cryptoStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write))
                             {
-                                cryptoStream.Write(plainTextBytes, 0, plainTextBytes.Length);
+                                cryptoStream.Write(data, 0, data.Length);
                                 cryptoStream.FlushFinalBlock();
                                 var cipherTextBytes = saltStringBytes;
                                 cipherTextBytes = cipherTextBytes.Concat(ivStringBytes).ToArray();
@@ -60,11 +59,10 @@ namespace GallaVia.Security
 
         public static byte[] Decrypt(byte[] data, byte[] password)
         {
-            var cipherTextBytesWithSaltAndIv = data;
-            var saltStringBytes = cipherTextBytesWithSaltAndIv.Take(Keysize / 8).ToArray();
-            var ivStringBytes = cipherTextBytesWithSaltAndIv.Skip(Keysize / 8).Take(Keysize / 8).ToArray();
-            var cipherTextBytes = cipherTextBytesWithSaltAndIv.Skip(Keysize / 8 * 2)
-                .Take(cipherTextBytesWithSaltAndIv.Length - Keysize / 8 * 2).ToArray();
+            var saltStringBytes = data.Take(Keysize / 8).ToArray();
+            var ivStringBytes = data.Skip(Keysize / 8).Take(Keysize / 8).ToArray();
+            var cipherTextBytes = data.Skip(Keysize / 8 * 2)
+                .Take(data.Length - Keysize / 8 * 2).ToArray();
             byte[] keyBytes;
             using (var deriveBytes = new Rfc2898DeriveBytes(password, saltStringBytes, DerivationIterations))
             {
