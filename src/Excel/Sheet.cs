@@ -85,14 +85,14 @@ namespace GallaVia.Excel
             if (!(length > 0)) throw new System.ArgumentOutOfRangeException(nameof(length), $"{nameof(length)} must be greater than zero.");
             if (startIndex < 0) throw new System.ArgumentOutOfRangeException(nameof(startIndex), $"{nameof(startIndex)} must be greater than or equal to zero.");
 
-            var rows = new string[length];
+            var values = new string[length];
             var cells = Get(row);
             for (var i = 0; i < length; i++)
             {
-                cells.Get(i + startIndex, out rows[i]);
+                cells.Get(i + startIndex, out values[i]);
             }
 
-            return rows;
+            return values;
         }
         #endregion
 
@@ -106,14 +106,14 @@ namespace GallaVia.Excel
             private int index = -1;
 
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            private T iw = default(T);
+            private T current = default(T);
 
             public RowEnumerator(Sheet sheet) => this.sheet = sheet ?? throw new System.ArgumentNullException(nameof(sheet));
 
             public T Current
             {
-                get => iw;
-                private set => iw = value;
+                get => current;
+                private set => current = value;
             }
             object IEnumerator.Current => Current;
 

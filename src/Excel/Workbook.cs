@@ -71,14 +71,14 @@ namespace GallaVia.Excel
             private int index = -1;
 
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            private T iw = default;
+            private T current = default;
 
             public SheetEnumerator(Workbook workbook) => this.workbook = workbook ?? throw new ArgumentNullException(nameof(workbook));
 
             public T Current
             {
-                get => iw;
-                private set => iw = value;
+                get => current;
+                private set => current = value;
             }
             object IEnumerator.Current => Current;
 

@@ -53,8 +53,8 @@ namespace GallaVia.Lists
             
             if (item.Equals(list[index])) return index;
 
-            int index2 = IndexOf(item, GetLeftChildPos(index));
-            return IsValid(index2) ? index2 : IndexOf(item, GetRightChildPos(index));
+            int result = IndexOf(item, GetLeftChildPos(index));
+            return IsValid(result) ? result : IndexOf(item, GetRightChildPos(index));
         }
         public bool Contains(T item) { return IsValid(IndexOf(item)); }
 

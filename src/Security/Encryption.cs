@@ -19,9 +19,9 @@ namespace GallaVia.Security
         public static byte[] Encrypt(byte[] data, byte[] password)
         {
             // Salt and IV
-            var saltStringBytes = GenerateRandomEntropy();
-            var ivStringBytes = GenerateRandomEntropy();
-            using (var deriveBytes = new Rfc2898DeriveBytes(password, saltStringBytes, DerivationIterations))
+            var saltBytes = GenerateRandomEntropy();
+            var ivBytes = GenerateRandomEntropy();
+            using (var deriveBytes = new Rfc2898DeriveBytes(password, saltBytes, DerivationIterations))
             {
                 var keyBytes = deriveBytes.GetBytes(Keysize / 8);
                 using (var symmetricKey = new RijndaelManaged())
@@ -29,7 +29,7 @@ namespace GallaVia.Security
                     symmetricKey.BlockSize = Keysize;
                     symmetricKey.Mode = CipherMode.CBC;
                     symmetricKey.Padding = PaddingMode.PKCS7;
-                    using (var encryptor = symmetricKey.CreateEncryptor(keyBytes, ivStringBytes))
+                    using (var encryptor = symmetricKey.CreateEncryptor(keyBytes, ivBytes))
                     {
                         using (var memoryStream = new MemoryStream())
                         {
@@ -37,8 +37,8 @@ namespace GallaVia.Security
                             {
                                 cryptoStream.Write(data, 0, data.Length);
                                 cryptoStream.FlushFinalBlock();
-                                var cipherTextBytes = saltStringBytes;
-                                cipherTextBytes = cipherTextBytes.Concat(ivStringBytes).ToArray();
+                                var cipherTextBytes = saltBytes;
+                                cipherTextBytes = cipherTextBytes.Concat(ivBytes).ToArray();
                                 cipherTextBytes = cipherTextBytes.Concat(memoryStream.ToArray()).ToArray();
                                 memoryStream.Close();
                                 cryptoStream.Close();
@@ -59,12 +59,12 @@ namespace GallaVia.Security
 
         public static byte[] Decrypt(byte[] data, byte[] password)
         {
-            var saltStringBytes = data.Take(Keysize / 8).ToArray();
-            var ivStringBytes = data.Skip(Keysize / 8).Take(Keysize / 8).ToArray();
+            var saltBytes = data.Take(Keysize / 8).ToArray();
+            var ivBytes = data.Skip(Keysize / 8).Take(Keysize / 8).ToArray();
             var cipherTextBytes = data.Skip(Keysize / 8 * 2)
                 .Take(data.Length - Keysize / 8 * 2).ToArray();
             byte[] keyBytes;
-            using (var deriveBytes = new Rfc2898DeriveBytes(password, saltStringBytes, DerivationIterations))
+            using (var deriveBytes = new Rfc2898DeriveBytes(password, saltBytes, DerivationIterations))
             {
                 keyBytes = deriveBytes.GetBytes(Keysize / 8);
             }
@@ -74,7 +74,7 @@ namespace GallaVia.Security
                 symmetricKey.BlockSize = Keysize;
                 symmetricKey.Mode = CipherMode.CBC;
                 symmetricKey.Padding = PaddingMode.PKCS7;
-                using (var decryptor = symmetricKey.CreateDecryptor(keyBytes, ivStringBytes))
+                using (var decryptor = symmetricKey.CreateDecryptor(keyBytes, ivBytes))
                 {
                     using (var memoryStream = new MemoryStream(cipherTextBytes))
                     {
